@@ -123,8 +123,8 @@ public class JobTests
 		Assert.Equal(0.1f, Car1.steerInput, 4);
 		Run("ButtonGUILeft=true", "");
 		Assert.Equal(0.3f, Car1.steerInput, 4);
-		Run("ButtonGUIRight=false", "");
-		Assert.Equal(0.1f, Car1.steerInput, 4);
+		Run("ButtonGUIRight=false", "", "", "");
+		Assert.Equal(-0.1f, Car1.steerInput, 4);
 		Run("ButtonGUILeft=false", "", "");
 		Assert.Equal(0, Car1.steerInput, 4);
 	}
