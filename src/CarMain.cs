@@ -146,7 +146,7 @@ public class CarMain : MonoBehaviour
 			JoystickControllerCanvas = GameObject.Find ("/CanvasEdy/JoystickController");
 			WheelControllerCanvas = GameObject.Find ("/CanvasEdy/WheelController");
 
-		} 
+		} else guiEnabled = false; // Without the canvas OnGUI has no texts to keep
 
 		if (debugBool == true) {
 			choosed = 1;
@@ -258,13 +258,13 @@ public class CarMain : MonoBehaviour
 		m_Car.transform.position = m_Car.transform.position + new Vector3(0,1.6f,0);
 			}
 	/// <summary>
-	/// A repair costs 200 and needs at least that much money. A car flagged noDamage is neither
-	/// repaired nor charged, and no message is shown.
+	/// A repair costs 200 and needs at least that much money. A car flagged noDamage, or one
+	/// without CarDamage, is neither repaired nor charged, and no message is shown.
 	/// </summary>
 	public void ButtonGUIGameRepair () {
 		if (money >= 200) {
 		CarDamage crash = m_Car.GetComponent(typeof(CarDamage)) as CarDamage;
-		if (crash.noDamage != true) {
+		if (crash && crash.noDamage != true) {
 			crash.DoBounce();
 			money-=200;
 				TextHelp.text = "Repaired -200$";
@@ -281,7 +281,7 @@ public class CarMain : MonoBehaviour
 
 	}
 	public void ButtonGUIGameCamera () {this.MainCamera.Next();   }
-	public void ButtonGUIGameNextCar () { 	this.MainCamera.SwitchTo(0);  SwitchCar(1); }
+	public void ButtonGUIGameNextCar () { 	if (MainCamera) this.MainCamera.SwitchTo(0);  SwitchCar(1); }
 	public void SwitchKMPHtoMPH () { if (kmphBool == true) kmphBool = false; else kmphBool = true;}
 
 	// Joy input
@@ -333,7 +333,7 @@ public class CarMain : MonoBehaviour
 		// still null, so there is no secondary car.
 		if (m_Car)
 		{
-			MainCamera.Target2 = m_CarCameras.CameraLookAtPoint;
+			if (MainCamera) MainCamera.Target2 = m_CarCameras.CameraLookAtPoint;
 			m_SecondaryCar = m_Car;
 		}
 		

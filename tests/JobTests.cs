@@ -61,6 +61,14 @@ public class JobTests
 		Assert.Equal("GO !", Label("TextHelp"));
 		Assert.Equal("10000 $", Label("TextMoney"));
 		Assert.False(Shown("ButtonController") || Shown("AccelerationController") || Shown("JoystickController") || Shown("WheelController"));
+
+		// A scene without the canvas starts and runs its frames with no texts to keep
+		GameObject.scene.Remove(GameObject.Find("/CanvasEdy"));
+		CarMain bare = new GameObject("Bare").AddComponent<CarMain>();
+		bare.Cars = Game.Cars;
+		bare.Start();
+		bare.Update();
+		bare.OnGUI();
 	}
 
 	[Fact]
