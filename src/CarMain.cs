@@ -159,7 +159,7 @@ public class CarMain : MonoBehaviour
 		// Send input to the selected car object.
 		if (m_CarSettings.externalInput == false) m_bBrakeRelease = SendInput(m_Car, reverseRequiresStop, m_bBrakeRelease);
 		
-		    bool ctrl = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+		    bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
  
 		
 		if (Input.GetKeyDown(KeyCode.Escape)) Debug.Log("Exit");
@@ -173,7 +173,7 @@ public class CarMain : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.E) && Payload) Payload.rigidbody.AddForce(new Vector3(0,6,0), ForceMode.VelocityChange);
 		
 		if (Input.GetKeyDown(KeyCode.R))
-		    if (!ctrl) Application.LoadLevel(0);
+		    if (!shift) Application.LoadLevel(0);
 		
 		if (Input.GetKeyDown(KeyCode.PageUp)) SwitchCar(-1);
 		if (Input.GetKeyDown(KeyCode.PageDown)) SwitchCar(1);
@@ -189,7 +189,7 @@ public class CarMain : MonoBehaviour
 		}
 		
 		// Shift+R repairs without charging money, while R alone reloads the first scene.
-		if (Input.GetKeyDown(KeyCode.R)) if (ctrl)
+		if (Input.GetKeyDown(KeyCode.R)) if (shift)
 		{
 		    CarDamage crash = m_Car.GetComponent(typeof(CarDamage)) as CarDamage; if (crash) crash.DoBounce();
 		}
@@ -217,7 +217,7 @@ public class CarMain : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.V)) m_CarCameras.Next();
 		if (m_CarTelemetry)
 			if (Input.GetKeyDown(KeyCode.B)) 
-				if (!ctrl) m_CarTelemetry.Enabled = ! m_CarTelemetry.Enabled;
+				if (!shift) m_CarTelemetry.Enabled = ! m_CarTelemetry.Enabled;
 				else m_CarTelemetry.Curves = ! m_CarTelemetry.Curves;
 		
 		// Escape both logs "Exit" and toggles the help flag.
