@@ -95,7 +95,7 @@ public class CarMain : MonoBehaviour
 	[System.NonSerialized] static GameObject JoystickControllerCanvas;
 	[System.NonSerialized] static GameObject WheelControllerCanvas;
 	[System.NonSerialized] static Vector2 joyInput;
-	[System.NonSerialized] static Material lightShader;
+	[System.NonSerialized] static Material brakeLightMaterial;
 
 
 
@@ -351,9 +351,9 @@ public class CarMain : MonoBehaviour
 		if (m_CarTelemetry) m_CarTelemetry.Target = Car;
 
 
-		// lightShader is static and is only replaced when the new car has a material. A car
+		// brakeLightMaterial is static and is only replaced when the new car has a material. A car
 		// without one leaves the previous car's material in use.
-		if (m_Car.brakeLightMaterial != null) lightShader = m_Car.brakeLightMaterial;
+		if (m_Car.brakeLightMaterial != null) brakeLightMaterial = m_Car.brakeLightMaterial;
 
 	}
 
@@ -362,7 +362,7 @@ public class CarMain : MonoBehaviour
 		// The light intensity follows the reverse pedal value (2.5 at 0.1 or above, 0.5
 		// otherwise), not the brake sent to the car. It does nothing until a car with a brake
 		// light material has been selected.
-		if (reverseValue >= 0.1f && lightShader != null) lightShader.SetFloat("_Intensity", 2.5f) ; else if (lightShader != null) lightShader.SetFloat("_Intensity", 0.5f);
+		if (reverseValue >= 0.1f && brakeLightMaterial != null) brakeLightMaterial.SetFloat("_Intensity", 2.5f) ; else if (brakeLightMaterial != null) brakeLightMaterial.SetFloat("_Intensity", 0.5f);
 
 	}
 	
